@@ -12,7 +12,7 @@ namespace TransPortal.Controllers
 {
     public class TransPortalController : Controller
     {
-        private readonly string Baseurl = "http://203.0.113.10:80/TransApi/";
+        private readonly string Baseurl = System.Configuration.ConfigurationManager.AppSettings["Baseurl"];
         // GET: TransPortal
         public async Task<ActionResult> Index(string history = null)
         {

@@ -1,0 +1,1 @@
+<%@ Application Inherits="TransPortal.MvcApplication" Language="C#" %>
