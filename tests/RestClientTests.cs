@@ -34,7 +34,7 @@ namespace TransPortal.Tests
         public void PlainGetAsksForJsonAndReadsTheListOrNull()
         {
             var (items, request) = Get(new RestClient<List<TRANSINVOICE1>>(Address));
-            Assert.Equal("/TransApi/api/Transport/Get/?userid=", request.RawUrl);
+            Assert.Equal("/TransApi/", request.RawUrl);
             Assert.Equal("application/json", request.Headers["Accept"]);
             Assert.Null(request.Headers["SecretToken"]);
             Assert.Equal(2, items.Count);
@@ -47,7 +47,7 @@ namespace TransPortal.Tests
             Assert.Equal("s3cret", Get(new RestClient<List<TRANSINVOICE1>>(Address, "s3cret")).request.Headers["SecretToken"]);
             var request = Get(new RestClient<List<TRANSINVOICE1>>(Address, "s3cret", true)).request;
             var date = DateTimeOffset.Parse(request.Headers["Date"], CultureInfo.InvariantCulture).UtcDateTime;
-            var raw = "GET\n\n" + date.ToString(CultureInfo.InvariantCulture) + "\n" + Address + "TransApi/";
+            var raw = "GET\n\n" + date.ToString(CultureInfo.InvariantCulture) + "\n" + request.Url;
             var hmac = new HMACSHA256(Encoding.UTF8.GetBytes("s3cret")).ComputeHash(Encoding.UTF8.GetBytes(raw));
             Assert.Equal(Convert.ToBase64String(hmac), request.Headers["SecretToken"]);
         }

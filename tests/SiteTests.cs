@@ -16,10 +16,10 @@ namespace TransPortal.Tests
             return client;
         }
 
-        private static string Save(HttpClient client, string id) =>
+        private static string Save(HttpClient client, string id, string token = "") =>
             client.PostAsync("TransPortal/saveDtInvoice", new FormUrlEncodedContent(new Dictionary<string, string>
             {
-                { "id", id }, { "repdt", "2026-12-20" }, { "unldt", "2026-12-21" }
+                { "id", id }, { "repdt", "2026-12-20" }, { "unldt", "2026-12-21" }, { "__RequestVerificationToken", token }
             })).Result.Content.ReadAsStringAsync().Result;
 
         [Fact]
@@ -57,11 +57,13 @@ namespace TransPortal.Tests
         public async Task SaveDtInvoiceStoresTheDatesOfTheUsersOwnInvoice()
         {
             var bob = Browser("bob");
-            var reply = Save(bob, "2001");
+            var token = System.Text.RegularExpressions.Regex.Match(await bob.GetStringAsync(""), "Token.+?value=\"(.+?)\"").Groups[1].Value;
+            Assert.DoesNotContain("2026-12-20", Save(bob, "2001"));
+            var reply = Save(bob, "2001", token);
             Assert.Contains("\"repdt\": \"2026-12-20T00:00:00\"", reply);
             Assert.Contains("\"unldt\": \"2026-12-21T00:00:00\"", reply);
             Assert.Contains("<td>2001</td>", await bob.GetStringAsync("?history=1"));
-            Assert.Equal("Fail", Save(bob, "1001"));
+            Assert.Equal("Fail", Save(bob, "1001", token));
         }
     }
 }

@@ -50,6 +50,7 @@ namespace TransPortal.Controllers
         /// Returns "Fail" unless the backend answers with a success status, and otherwise returns
         /// its JSON reply as text.
         /// </summary>
+        [HttpPost, ValidateAntiForgeryToken]
         public async Task<string> saveDtInvoice(string id = null, string repdt = null, string unldt = null)
         {
             string ret = "Fail";

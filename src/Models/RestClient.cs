@@ -104,7 +104,7 @@ namespace TransPortal.Models
                 SetupClient(client, "GET", apiUrl);
 
                 // This path is resolved against the BaseAddress set in SetupClient.
-                string URL = apiUrl + "api/Transport/Get/?userid=";
+                string URL = apiUrl;
 
                 //HTTP GET
                 HttpResponseMessage response = await client.GetAsync(URL);
