@@ -29,8 +29,8 @@ namespace TransPortal.Controllers
                 if (Res.IsSuccessStatusCode)
                 {
                     //Storing the response details recieved from web api   
-                    var EmpResponse =  Res.Content.ReadAsStringAsync().Result;
-                    List<TRANSINVOICE1> datainvoice = JsonConvert.DeserializeObject<List<TRANSINVOICE1>>(EmpResponse);
+                    var json =  Res.Content.ReadAsStringAsync().Result;
+                    List<TRANSINVOICE1> datainvoice = JsonConvert.DeserializeObject<List<TRANSINVOICE1>>(json);
                     // Lets the view tell current invoices from past ones.
                     ViewBag.flag = history;
 
@@ -75,8 +75,8 @@ namespace TransPortal.Controllers
                 if (Res.IsSuccessStatusCode)
                 {
                     //Storing the response details recieved from web api   
-                    var EmpResponse =  Res.Content.ReadAsStringAsync().Result;
-                    ret = JsonConvert.DeserializeObject(EmpResponse).ToString();
+                    var json =  Res.Content.ReadAsStringAsync().Result;
+                    ret = JsonConvert.DeserializeObject(json).ToString();
                 }
             }
             return ret;
