@@ -80,8 +80,7 @@ namespace TransPortal.Models
                 // then the base address joined with apiUrl.
                 var rawSignature = methodName + "\n" + hashedContent + "\n" + date + "\n" + uri;
 
-                var secret = _sharedSecretName;
-                var signature = Hashing.GetHashHMACSHA256OfString(rawSignature, secret);
+                var signature = Hashing.GetHashHMACSHA256OfString(rawSignature, _sharedSecretName);
 
                 // In HMAC mode the SecretToken header carries the signature, not the secret
                 // itself.
@@ -90,8 +89,7 @@ namespace TransPortal.Models
             }
             else if (!string.IsNullOrWhiteSpace(_sharedSecretName))
             {
-                var secret = _sharedSecretName;
-                client.DefaultRequestHeaders.Add("SecretToken", secret);
+                client.DefaultRequestHeaders.Add("SecretToken", _sharedSecretName);
             }
         }
 
@@ -104,10 +102,8 @@ namespace TransPortal.Models
                 SetupClient(client, "GET", apiUrl);
 
                 // This path is resolved against the BaseAddress set in SetupClient.
-                string URL = apiUrl;
-
                 //HTTP GET
-                HttpResponseMessage response = await client.GetAsync(URL);
+                HttpResponseMessage response = await client.GetAsync(apiUrl);
                 if (response.IsSuccessStatusCode)
                 {
                     var json = response.Content.ReadAsStringAsync().Result;
