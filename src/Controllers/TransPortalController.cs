@@ -69,7 +69,7 @@ namespace TransPortal.Controllers
                 postData.Add(new KeyValuePair<string, string>("unldt", unldt.Trim()));
                 HttpContent content = new FormUrlEncodedContent(postData);
                 // The same values travel in both the query string and the form body.
-                string URL = Baseurl + "api/Transport/Put/?userid=" + Uri.EscapeDataString(userid) + "&id=" + Uri.EscapeDataString(id) + "&repdt=" + Uri.EscapeDataString(repdt) + "&unldt=" + Uri.EscapeDataString(unldt) + "";
+                string URL = Baseurl + "api/Transport/Put/?userid=" + Uri.EscapeDataString(userid) + "&id=" + Uri.EscapeDataString(id) + "&repdt=" + Uri.EscapeDataString(repdt) + "&unldt=" + Uri.EscapeDataString(unldt);
                 //HTTP PUT
                 HttpResponseMessage Res = await client.PutAsync(URL, content);
                 if (Res.IsSuccessStatusCode)
